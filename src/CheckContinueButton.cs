@@ -1,0 +1,45 @@
+using LANRIDOR;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CheckContinueButton : MonoBehaviour
+{
+    public ShopItem DeadAnimalImage;
+
+    private GBNHZbtnReward reward;
+    private bool isActive;
+
+    private void OnEnable()
+    {
+        if (DeadAnimalImage != null)
+        {
+            DeadAnimalImage.OnStart();
+        }
+
+        // Visibility follows isActive, which only this class reads; the object is hidden whenever
+        // isActive is false at enable time.
+        gameObject.SetActive(isActive);
+    }
+
+    private void OnDisable()
+    {
+        if (reward)
+        {
+            reward.onShowRewardedVideo -= Resurrect;
+        }
+    }
+
+    private void Resurrect()
+    {
+        // Resurrects only while isActive is true, a GameManager exists and the reward has type 1.
+        // The analytics event is sent only after a resurrection.
+        if (isActive == true && GameManager.Instance != null && reward.rewardType == 1)
+        {
+            GameManager.Instance.Resurrect();
+            if (LANRIDORFlurry.Instance)
+            {
+                LANRIDORFlurry.Instance.pSetEventStr("Use Ressurection");
+            }
+        }
+    }
+}
