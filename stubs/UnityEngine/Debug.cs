@@ -1,0 +1,13 @@
+// Stand-in for Unity's Debug: messages go to the console (engine stand-in, see README).
+using System;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static void Log(object message) => Console.WriteLine(message);
+		public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
+		public static void LogError(object message) => Console.WriteLine("Error: " + message);
+		public static void LogError(object message, Object context) => LogError(message);
+	}
+}
