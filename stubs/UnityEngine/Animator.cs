@@ -1,0 +1,43 @@
+// Stand-in for Unity's Animator (engine stand-in, see README). No animation: it keeps the parameters set on it.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
+
+	public class Animator : Behaviour
+	{
+		[SerializeField] float m_Speed = 1;
+		[SerializeField] AnimatorUpdateMode m_UpdateMode;
+
+		// Parameters are runtime state: a copy starts without them, as a fresh controller would.
+		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+		readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+
+		/// <summary>Host side: every SetTrigger call's name, in order.</summary>
+		[NonSerialized] public List<string> triggersSet = new List<string>();
+
+		public float speed { get => m_Speed; set => m_Speed = value; }
+		public AnimatorUpdateMode updateMode { get => m_UpdateMode; set => m_UpdateMode = value; }
+
+		public void SetBool(string name, bool value) => bools[name] = value;
+		public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
+
+		public void SetFloat(string name, float value) => floats[name] = value;
+		public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0;
+
+		public void SetInteger(string name, int value) => ints[name] = value;
+		public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
+
+		/// <summary>A trigger stays set (GetBool reads true) until ResetTrigger; no state machine consumes it.</summary>
+		public void SetTrigger(string name)
+		{
+			bools[name] = true;
+			triggersSet.Add(name);
+		}
+
+		public void ResetTrigger(string name) => bools[name] = false;
+	}
+}
