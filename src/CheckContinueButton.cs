@@ -16,8 +16,14 @@ public class CheckContinueButton : MonoBehaviour
             DeadAnimalImage.OnStart();
         }
 
-        // Visibility follows isActive, which only this class reads; the object is hidden whenever
-        // isActive is false at enable time.
+        reward = GetComponent<GBNHZbtnReward>();
+        isActive = reward != null;
+        if (reward)
+        {
+            reward.onShowRewardedVideo += Resurrect;
+        }
+
+        // The button stays shown only while its object has a reward button.
         gameObject.SetActive(isActive);
     }
 

@@ -91,6 +91,7 @@ public class LANRIDORFlurry : MonoBehaviour
 
     void DebugEvents(string str)
     {
+        Debug.Log(str);
     }
 
     /// <summary>

@@ -64,6 +64,7 @@ public class SettingsManager : MonoBehaviour
 
     private void Awake()
     {
+        LoadPlayerPrefs();
     }
 
     private void Start()

@@ -71,7 +71,7 @@ public class ShapeParticleSystem : MonoBehaviour
             // 0.5 gives k = 0.5, and then going to 0.8 gives k = 1.6.
             float k = multiplier / currentMultiplier;
 
-            if (mode == ChangeParticleEnum.All || mode == ChangeParticleEnum.Emitter)
+            if (mode == ChangeParticleEnum.All || mode == ChangeParticleEnum.Shape)
             {
                 particleShape.box *= k;
                 particleShape.radius *= k;

@@ -98,6 +98,16 @@ public class ShopController : MonoBehaviour
         }
     }
 
+    void Start()
+    {
+        // Every object of the scene is awake by now. The tabs are shown while their items make
+        // the mannequins, which must be active for that; SelectTab then hides all but the open one.
+        foreach (Tab t in tabs)
+            t.panel.gameObject.SetActive(true);
+        Initialize();
+        SelectTab(selectedTab);
+    }
+
     void OnEnable()
     {
         // Each time the shop is shown it opens on the first tab.

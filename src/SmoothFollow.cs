@@ -91,11 +91,14 @@ public class SmoothFollow : MonoBehaviour
 
     public void UpdateMaterials()
     {
-
+        materials = new List<Material>();
+        foreach (Renderer r in transparentRenderers)
+            materials.AddRange(r.materials);
     }
 
     private void SetTransparency(float transparency)
     {
-
+        foreach (Material m in materials)
+            m.color = new Color(m.color.r, m.color.g, m.color.b, transparency);
     }
 }

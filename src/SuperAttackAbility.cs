@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using System.Collections;
+using LANRIDOR;
 
 // Способность животного произвести мощную атаку, на все живое, что рядом находится.
 public class SuperAttackAbility : ActiveAbility {

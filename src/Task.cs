@@ -102,5 +102,9 @@ public class Task
 
     private void SpawnObjects()
     {
+        if (targetObject != null)
+        {
+            UnityEngine.Object.Instantiate(targetObject);
+        }
     }
 }
