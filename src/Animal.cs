@@ -126,7 +126,7 @@ public class Animal : MonoBehaviour {
 	protected virtual void LoadCloudData() {
 		if (LANRIDOR.GameManager.balanceSheetId == null)
 			return;
-		var abilititiesList = LANRIDORCloud.ReadSheet<CloudAbilitiesData>(LANRIDOR.GameManager.balanceSheetId, name.Replace(" (Clone)", string.Empty) + "Abilities");
+		var abilititiesList = LANRIDORCloud.ReadSheet<CloudAbilitiesData>(LANRIDOR.GameManager.balanceSheetId, name.Replace("(Clone)", string.Empty) + "Abilities");
 		if (abilititiesList != null) {
 			foreach (CloudAbilitiesData cloudAbilityData in abilititiesList) {
 				Ability ability = abilities.Find(o => o.name.Equals(cloudAbilityData.name));

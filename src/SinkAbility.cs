@@ -52,8 +52,8 @@ public class SinkAbility : PassiveAbility
                 {
                     StopCoroutine(sinkCoroutine);
                 }
-                sinkCoroutine = StartCoroutine(SinkProcess());
                 isSinked = true;
+                sinkCoroutine = StartCoroutine(SinkProcess());
             }
             return true;
         }

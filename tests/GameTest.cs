@@ -1,0 +1,46 @@
+// Base of the tests: each test starts from a fresh engine stand-in, with PlayerPrefs in a temporary
+// folder and Random seeded, and loads the example's scenes as the start does.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is static: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+	protected readonly string prefsFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+	protected GameTest()
+	{
+		Directory.CreateDirectory(prefsFolder);
+		EngineHost.Reset(prefsFolder);
+		Scenes.PlayerKit = Factory.PlayerKit;
+		Scenes.Register();
+	}
+
+	/// <summary>Loads the menu and lets its objects start.</summary>
+	protected void LoadMenu()
+	{
+		EngineHost.LoadScene(0);
+		EngineHost.Step();
+	}
+
+	/// <summary>Loads the world, lets it start and taps the tutorial through, as the start does.</summary>
+	protected Player LoadWorld()
+	{
+		EngineHost.LoadScene(1);
+		EngineHost.Step();
+		Scenes.FinishTutorial();
+		EngineHost.Step();
+		return Player.Instance;
+	}
+
+	public void Dispose()
+	{
+		Scenes.PlayerKit = Factory.PlayerKit;
+		Assert.Empty(EngineHost.Exceptions);
+		Directory.Delete(prefsFolder, true);
+	}
+}
