@@ -16,6 +16,7 @@ public abstract class GameTest : IDisposable
 	{
 		Directory.CreateDirectory(prefsFolder);
 		EngineHost.Reset(prefsFolder);
+		Analytics.Flurry.Reset();
 		Scenes.PlayerKit = Factory.PlayerKit;
 		Scenes.Register();
 	}
