@@ -2,8 +2,8 @@ using UnityEngine;
 using LANRIDOR;
 
 /// <summary>
-/// The skins tab. A press on a skin buys it if it is not bought yet, otherwise selects it; the
-/// bought skins and the selection are kept in PlayerPrefs. Skin 0 is always owned.
+/// The skins tab. A press on a skin buys it if it is not bought yet and selects it; the bought
+/// skins and the selection are kept in PlayerPrefs. Skin 0 is always owned.
 /// </summary>
 public class SkinsShop : ShopPanel {
   private static SkinsShop instance;
@@ -74,10 +74,9 @@ public class SkinsShop : ShopPanel {
       skin.bought = true;
       items[index].Bought = true;
       PlayerPrefs.SetInt("Skin_" + index + "_bought", 1);
-    } else {
-      selectedSkin = index;
-      PlayerPrefs.SetInt("selectedSkin", index);
     }
+    selectedSkin = index;
+    PlayerPrefs.SetInt("selectedSkin", index);
     PlayerPrefs.Save();
 
     // The other tabs refresh; the abilities tab shows the selected skin's levels when opened.
