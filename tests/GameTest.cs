@@ -15,10 +15,22 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Directory.CreateDirectory(prefsFolder);
+		Start();
+	}
+
+	void Start()
+	{
 		EngineHost.Reset(prefsFolder);
 		Analytics.Flurry.Reset();
 		Scenes.PlayerKit = Factory.PlayerKit;
 		Scenes.Register();
+	}
+
+	/// <summary>Quits the game (Unity saves PlayerPrefs at quit) and starts it again with the same prefs.</summary>
+	protected void Restart()
+	{
+		PlayerPrefs.Save();
+		Start();
 	}
 
 	/// <summary>Loads the menu and lets its objects start.</summary>
