@@ -56,6 +56,8 @@ public class PredatorAbility : PassiveAbility
 
 	void CheckAnimalTag(ref Animal otherAnimal)
 	{
+		Food food = otherAnimal.GetComponentInChildren<Food>();
+		otherAnimal.gameObject.tag = food != null && food.isSpecial ? "specialFood" : "food";
 	}
 
 	public override bool CheckItem(GameObject item)
@@ -71,6 +73,7 @@ public class PredatorAbility : PassiveAbility
 				{
 					if (healthAbility.Value <= 0f && !healthAbility.isUneatable)
 					{
+						CheckAnimalTag(ref otherAnimal);
 						eatAbility.food = Food.Check(item);
 						eatAbility.CheckItem(item);
 						return true;
