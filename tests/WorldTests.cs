@@ -86,7 +86,7 @@ public class WorldTests : GameTest
 		}
 		EngineHost.Step();
 		Assert.Equal(1, PlayerPrefs.GetInt("grownChildsCount"));
-		var grown = Assert.Single(Object.FindObjectsOfType<Bot>().Where(b => b.name.StartsWith("Young") && b.GetAbility<Health>().Value > 0));
+		var grown = Assert.Single(Object.FindObjectsOfType<Bot>(), b => b.name.StartsWith("Young") && b.GetAbility<Health>().Value > 0);
 		Assert.Equal(1.5f, grown.transform.localScale.x);
 	}
 
