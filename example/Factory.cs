@@ -305,7 +305,8 @@ public static class Factory
 					hud.Button("FallOff").onClick.AddListener(wall.FallOff);
 				break;
 			case MoveAbility move:
-				move.landTrigger = around;
+				// On the ability's own object, so it enters the ground again when movement comes back.
+				move.landTrigger = Trigger(move.transform, "LandTrigger", around.transform.localPosition, around.GetComponent<BoxCollider>().size);
 				move.layerMask = ground;
 				move.rotateToGround = true;
 				move.moveSpeed = 4;
