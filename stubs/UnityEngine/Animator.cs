@@ -8,7 +8,6 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		[SerializeField] float m_Speed = 1;
 		[SerializeField] AnimatorUpdateMode m_UpdateMode;
 
 		// Parameters are runtime state: a copy starts without them, as a fresh controller would.
@@ -19,7 +18,6 @@ namespace UnityEngine
 		/// <summary>Host side: every SetTrigger call's name, in order.</summary>
 		[NonSerialized] public List<string> triggersSet = new List<string>();
 
-		public float speed { get => m_Speed; set => m_Speed = value; }
 		public AnimatorUpdateMode updateMode { get => m_UpdateMode; set => m_UpdateMode = value; }
 
 		public void SetBool(string name, bool value) => bools[name] = value;
@@ -29,15 +27,12 @@ namespace UnityEngine
 		public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0;
 
 		public void SetInteger(string name, int value) => ints[name] = value;
-		public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
 
-		/// <summary>A trigger stays set (GetBool reads true) until ResetTrigger; no state machine consumes it.</summary>
+		/// <summary>A trigger stays set (GetBool reads true); no state machine consumes it.</summary>
 		public void SetTrigger(string name)
 		{
 			bools[name] = true;
 			triggersSet.Add(name);
 		}
-
-		public void ResetTrigger(string name) => bools[name] = false;
 	}
 }

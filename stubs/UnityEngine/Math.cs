@@ -310,17 +310,6 @@ namespace UnityEngine
 		/// <summary>The layer's index, or -1 for an unknown name.</summary>
 		public static int NameToLayer(string layerName) => layers.TryGetValue(layerName, out int l) ? l : -1;
 
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames)
-			{
-				int l = NameToLayer(n);
-				if (l >= 0) mask |= 1 << l;
-			}
-			return mask;
-		}
-
 		public static implicit operator int(LayerMask mask) => mask.m_Mask;
 		public static implicit operator LayerMask(int mask) => new LayerMask { m_Mask = mask };
 	}

@@ -54,8 +54,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Bounds bounds { get { Vector3 min, max; WorldBox(out min, out max); return new Bounds((min + max) * 0.5f, max - min); } }
-
 		internal abstract Vector3 LocalCenter { get; }
 		internal abstract Vector3 LocalHalfSize { get; }
 

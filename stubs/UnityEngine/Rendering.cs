@@ -137,12 +137,10 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		[SerializeField] RenderTexture m_TargetTexture;
-		[SerializeField] float m_FieldOfView = 60;
 		[SerializeField] bool m_Orthographic;
 		[SerializeField] float m_OrthographicSize = 5;
 
 		public RenderTexture targetTexture { get => m_TargetTexture; set => m_TargetTexture = value; }
-		public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
 		public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
 		public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
 	}

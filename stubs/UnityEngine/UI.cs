@@ -11,12 +11,6 @@ namespace UnityEngine
 		[SerializeField] Vector2 m_SizeDelta = new Vector2(100, 100);
 
 		public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
-
-		public Vector2 anchoredPosition
-		{
-			get => localPosition;
-			set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-		}
 	}
 }
 
@@ -85,28 +79,12 @@ namespace UnityEngine.UI
 		}
 	}
 
-	/// <summary>Value kept in minValue..maxValue; a change raises onValueChanged.</summary>
+	/// <summary>Value kept in its default range 0..1.</summary>
 	public class Slider : Selectable
 	{
-		[Serializable] public class SliderEvent : UnityEvent<float> { }
-
-		[SerializeField] float m_MinValue = 0;
-		[SerializeField] float m_MaxValue = 1;
 		[SerializeField] float m_Value;
-		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
-		public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
-		public float value { get => m_Value; set => Set(value); }
-		public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-
-		void Set(float v)
-		{
-			v = Mathf.Clamp(v, m_MinValue, m_MaxValue);
-			if (v == m_Value) return;
-			m_Value = v;
-			m_OnValueChanged.Invoke(v);
-		}
+		public float value { get => m_Value; set => m_Value = Mathf.Clamp01(value); }
 	}
 
 	public abstract class LayoutGroup : MonoBehaviour { }
