@@ -44,11 +44,6 @@ namespace Analytics
 			Debug.Log("Flurry: session started");
 		}
 
-		public EventRecordStatus LogEvent(string eventName)
-		{
-			return Record(eventName, null, false);
-		}
-
 		public EventRecordStatus LogEvent(string eventName, Dictionary<string, string> parameters)
 		{
 			return Record(eventName, parameters, false);

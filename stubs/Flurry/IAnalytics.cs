@@ -7,7 +7,6 @@ namespace Analytics
 	{
 		void SetLogLevel(LogLevel level);
 		void StartSession(string iosApiKey, string androidApiKey);
-		EventRecordStatus LogEvent(string eventName);
 		EventRecordStatus LogEvent(string eventName, Dictionary<string, string> parameters);
 		EventRecordStatus BeginLogEvent(string eventName);
 		EventRecordStatus EndLogEvent(string eventName);

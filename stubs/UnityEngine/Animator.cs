@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
+	public enum AnimatorUpdateMode { UnscaledTime = 2 }
 
 	public class Animator : Behaviour
 	{

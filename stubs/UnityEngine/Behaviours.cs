@@ -46,11 +46,6 @@ namespace UnityEngine
 			if (routine != null && routine.owner == this) Coroutines.Stop(routine);
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in coroutines.ToArray()) if (co.routine == routine) Coroutines.Stop(co);
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine co in coroutines.ToArray()) Coroutines.Stop(co);

@@ -11,13 +11,9 @@ namespace UnityEngine
 		public Transform transform => m_GameObject.transform;
 		public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
 
-		public bool CompareTag(string tag) => m_GameObject.tag == tag;
 		public T GetComponent<T>() => m_GameObject.GetComponent<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-			m_GameObject.SendMessage(methodName, value, options);
 
 		internal void DestroyComponent()
 		{

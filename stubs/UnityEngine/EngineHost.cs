@@ -159,11 +159,5 @@ namespace UnityEngine
 
 		internal static int SceneCount => scenes.Count;
 		internal static bool HasScene(int buildIndex) => scenes.ContainsKey(buildIndex);
-
-		internal static int SceneIndex(string name)
-		{
-			foreach (var pair in scenes) if (pair.Value.name == name) return pair.Key;
-			return -1;
-		}
 	}
 }

@@ -2,10 +2,10 @@
 namespace UnityEngine.EventSystems
 {
 	public interface IEventSystemHandler { }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+	public interface IPointerDownHandler : IEventSystemHandler { }
+	public interface IPointerUpHandler : IEventSystemHandler { }
+	public interface IPointerClickHandler : IEventSystemHandler { }
+	public interface IDragHandler : IEventSystemHandler { }
 
 	public class EventSystem : MonoBehaviour { }
 
@@ -19,7 +19,6 @@ namespace UnityEngine.EventSystems
 	{
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 	}
 }

@@ -15,29 +15,10 @@ namespace UnityEngine.Events
 		List<UnityAction> Listeners => listeners ?? (listeners = new List<UnityAction>());
 
 		public void AddListener(UnityAction call) => Listeners.Add(call);
-		public void RemoveListener(UnityAction call) => Listeners.Remove(call);
-		public void RemoveAllListeners() => Listeners.Clear();
 
 		public void Invoke()
 		{
 			foreach (UnityAction call in Listeners.ToArray()) call();
-		}
-	}
-
-	[Serializable]
-	public class UnityEvent<T0>
-	{
-		[NonSerialized] List<UnityAction<T0>> listeners;
-
-		List<UnityAction<T0>> Listeners => listeners ?? (listeners = new List<UnityAction<T0>>());
-
-		public void AddListener(UnityAction<T0> call) => Listeners.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => Listeners.Remove(call);
-		public void RemoveAllListeners() => Listeners.Clear();
-
-		public void Invoke(T0 arg0)
-		{
-			foreach (UnityAction<T0> call in Listeners.ToArray()) call(arg0);
 		}
 	}
 }

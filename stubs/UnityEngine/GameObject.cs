@@ -18,8 +18,6 @@ namespace UnityEngine
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -29,7 +27,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform => (Transform)components[0];
-		public GameObject gameObject => this;
 		public bool activeSelf => m_Active;
 		public bool activeInHierarchy => m_Active && !isPrefab && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 

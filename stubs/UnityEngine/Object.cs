@@ -23,7 +23,6 @@ namespace UnityEngine
 			set { if (this is Component c) c.gameObject.name = value; else m_Name = value; }
 		}
 
-		public int GetInstanceID() => id;
 		public override int GetHashCode() => id;
 		public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -74,8 +73,6 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null, false, false, default, default);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Clone(original, parent, false, false, default, default);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-			Cloner.Clone(original, parent, worldPositionStays, false, default, default);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
 			Cloner.Clone(original, null, false, true, position, rotation);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>

@@ -54,31 +54,8 @@ namespace UnityEngine
 		{
 			public ParticleSystemCurveMode mode;
 			public float constant, constantMin, constantMax, curveMultiplier;
-			public AnimationCurve curve, curveMin, curveMax;
 
 			public MinMaxCurve(float constant) : this() { mode = ParticleSystemCurveMode.Constant; this.constant = constant; }
-
-			public MinMaxCurve(float min, float max) : this()
-			{
-				mode = ParticleSystemCurveMode.TwoConstants;
-				constantMin = min;
-				constantMax = max;
-			}
-
-			public MinMaxCurve(float multiplier, AnimationCurve curve) : this()
-			{
-				mode = ParticleSystemCurveMode.Curve;
-				curveMultiplier = multiplier;
-				this.curve = curve;
-			}
-
-			public MinMaxCurve(float multiplier, AnimationCurve min, AnimationCurve max) : this()
-			{
-				mode = ParticleSystemCurveMode.TwoCurves;
-				curveMultiplier = multiplier;
-				curveMin = min;
-				curveMax = max;
-			}
 
 			public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
 		}

@@ -10,10 +10,7 @@ namespace UnityEngine
 	[Flags]
 	public enum RigidbodyConstraints
 	{
-		None = 0,
-		FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126,
+		FreezeRotation = 112, FreezeAll = 126,
 	}
 
 	// Holds state only: nothing moves bodies (no gravity, forces or integration).
@@ -38,7 +35,6 @@ namespace UnityEngine
 
 		protected Collider() { Physics.Register(this); }
 
-		public bool enabled { get => m_Enabled; set => m_Enabled = value; }
 		public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
 
 		// The nearest Rigidbody on this object or a parent.
@@ -83,18 +79,6 @@ namespace UnityEngine
 		internal override Vector3 LocalHalfSize => m_Size * 0.5f;
 	}
 
-	public class SphereCollider : Collider
-	{
-		[SerializeField] Vector3 m_Center;
-		[SerializeField] float m_Radius = 0.5f;
-
-		public Vector3 center { get => m_Center; set => m_Center = value; }
-		public float radius { get => m_Radius; set => m_Radius = value; }
-
-		internal override Vector3 LocalCenter => m_Center;
-		internal override Vector3 LocalHalfSize => new Vector3(m_Radius, m_Radius, m_Radius);
-	}
-
 	public struct Ray
 	{
 		Vector3 m_Direction;
@@ -115,24 +99,12 @@ namespace UnityEngine
 		public Vector3 normal => m_Normal;
 		public float distance => m_Distance;
 		public Collider collider => m_Collider;
-		public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
-		// The transform of the rigidbody hit, or else of the collider.
-		public Transform transform
-		{
-			get
-			{
-				if (m_Collider == null) return null;
-				Rigidbody body = rigidbody;
-				return body != null ? body.transform : m_Collider.transform;
-			}
-		}
 	}
 
 	public struct ContactPoint
 	{
-		internal Vector3 m_Point, m_Normal;
+		internal Vector3 m_Normal;
 
-		public Vector3 point => m_Point;
 		public Vector3 normal => m_Normal;
 	}
 
@@ -143,9 +115,6 @@ namespace UnityEngine
 
 		public Collider collider { get; }
 		public ContactPoint[] contacts { get; }
-		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
-		public Rigidbody rigidbody => collider.attachedRigidbody;
 	}
 
 	public static class Physics
@@ -289,7 +258,7 @@ namespace UnityEngine
 						events.Add(() => SendPair(pair, "OnTrigger" + phase, b, a));
 					} else {
 						ContactPoint ca = Contact(mins[i], maxs[i], mins[j], maxs[j]);
-						ContactPoint cb = new ContactPoint { m_Point = ca.m_Point, m_Normal = -ca.m_Normal };
+						ContactPoint cb = new ContactPoint { m_Normal = -ca.m_Normal };
 						events.Add(() => SendPair(pair, "OnCollision" + phase,
 							new Collision(b, new[] { ca }), new Collision(a, new[] { cb })));
 					}
@@ -315,7 +284,7 @@ namespace UnityEngine
 		static bool Overlap(Vector3 minA, Vector3 maxA, Vector3 minB, Vector3 maxB)
 			=> minA.x <= maxB.x && minB.x <= maxA.x && minA.y <= maxB.y && minB.y <= maxA.y && minA.z <= maxB.z && minB.z <= maxA.z;
 
-		// The contact as seen by A: the middle of the overlap, the normal pointing from B to A along the
+		// The contact as seen by A: the normal pointing from B to A along the
 		// axis that needs the least push to separate them.
 		static ContactPoint Contact(Vector3 minA, Vector3 maxA, Vector3 minB, Vector3 maxB)
 		{
@@ -327,9 +296,7 @@ namespace UnityEngine
 				float pen = Math.Min(up, down);
 				if (pen < best) { best = pen; axis = i; sign = up <= down ? 1f : -1f; }
 			}
-			Vector3 lo = new Vector3(Math.Max(minA.x, minB.x), Math.Max(minA.y, minB.y), Math.Max(minA.z, minB.z));
-			Vector3 hi = new Vector3(Math.Min(maxA.x, maxB.x), Math.Min(maxA.y, maxB.y), Math.Min(maxA.z, maxB.z));
-			return new ContactPoint { m_Point = (lo + hi) * 0.5f, m_Normal = Axis(axis, sign) };
+			return new ContactPoint { m_Normal = Axis(axis, sign) };
 		}
 
 		// Each side gets the message on its own object and, if different, on its Rigidbody's object.

@@ -1,4 +1,4 @@
-// Stand-in for Unity's rendering types: Renderer, MeshRenderer, SkinnedMeshRenderer, Material, Shader, Texture, Texture2D, RenderTexture, Sprite, Camera (engine stand-in, see README). Nothing is drawn.
+// Stand-in for Unity's rendering types: Renderer, MeshRenderer, Material, Shader, Texture, Texture2D, RenderTexture, Sprite, Camera (engine stand-in, see README). Nothing is drawn.
 using System;
 
 namespace UnityEngine
@@ -26,12 +26,9 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		[SerializeField] bool m_Enabled = true;
 		[SerializeField] Material[] m_Materials = new Material[0];
 		// The copies this renderer made for itself; a copy of the renderer makes its own again.
 		[NonSerialized] Material[] ownMaterials;
-
-		public bool enabled { get => m_Enabled; set => m_Enabled = value; }
 
 		/// <summary>A box at the transform's position, sized by its world scale.</summary>
 		public Bounds bounds
@@ -92,8 +89,6 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 
-	public class SkinnedMeshRenderer : Renderer { }
-
 	public class Texture : Object
 	{
 		[SerializeField] int m_Width, m_Height;
@@ -109,28 +104,17 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		[SerializeField] int m_Depth;
-
 		public RenderTexture(int width, int height, int depth)
 		{
 			this.width = width;
 			this.height = height;
-			m_Depth = depth;
 		}
-
-		public int depth { get => m_Depth; set => m_Depth = value; }
 	}
 
 	public class Sprite : Object
 	{
-		[SerializeField] Texture2D m_Texture;
-		[SerializeField] Rect m_Rect;
-
-		public Texture2D texture => m_Texture;
-		public Rect rect => m_Rect;
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-			new Sprite { m_Texture = texture, m_Rect = rect };
+			new Sprite();
 	}
 
 	/// <summary>Holds its settings; renders nothing.</summary>

@@ -20,12 +20,5 @@ namespace UnityEngine.SceneManagement
 			if (EngineHost.HasScene(sceneBuildIndex)) EngineHost.pendingScene = sceneBuildIndex;
 			else Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded: it is not registered.");
 		}
-
-		public static void LoadScene(string sceneName)
-		{
-			int index = EngineHost.SceneIndex(sceneName);
-			if (index >= 0) EngineHost.pendingScene = index;
-			else Debug.LogError("Scene '" + sceneName + "' couldn't be loaded: it is not registered.");
-		}
 	}
 }

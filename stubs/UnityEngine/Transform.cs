@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World = 0, Self = 1 }
+	public enum Space { Self = 1 }
 
 	public class Transform : Component, IEnumerable
 	{
@@ -78,7 +78,6 @@ namespace UnityEngine
 			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 
 		public Transform parent { get => m_Parent; set => SetParent(value, true); }
-		public Transform root => m_Parent == null ? this : m_Parent.root;
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 

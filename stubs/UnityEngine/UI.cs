@@ -59,11 +59,8 @@ namespace UnityEngine.UI
 		[SerializeField] bool m_Interactable = true;
 
 		public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-
-		public bool IsInteractable() => m_Interactable;
 	}
 
-	/// <summary>A click (the host calls OnPointerClick) raises onClick while the button is active, enabled and interactable.</summary>
 	public class Button : Selectable, IPointerClickHandler
 	{
 		[Serializable] public class ButtonClickedEvent : UnityEvent { }
@@ -71,12 +68,6 @@ namespace UnityEngine.UI
 		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
 		public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
-
-		public void OnPointerClick(PointerEventData eventData)
-		{
-			if (enabled && gameObject.activeInHierarchy && IsInteractable())
-				m_OnClick.Invoke();
-		}
 	}
 
 	/// <summary>Value kept in its default range 0..1.</summary>
@@ -92,6 +83,4 @@ namespace UnityEngine.UI
 	public class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
 
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 }
