@@ -7,13 +7,10 @@ using Xunit;
 
 public class CombatTests : GameTest
 {
-	static Player P => Player.Instance;
-	static T A<T>() where T : Ability => P.GetAbility<T>();
 	// Bots: 0 Rabbit, 1 Deer (neutral); 2 Wolf, 3 Bear (boss). Fruits: 0 Apple, 2 Flower.
 	static Bot Bot(int kind, Vector3 pos) => Object.Instantiate(GamePrefabs.Instance.bots[kind], pos, Quaternion.identity);
 	static Food Fruit(int kind, Vector3 pos) => Object.Instantiate(GamePrefabs.Instance.fruits[kind], pos, Quaternion.identity);
 	static Vector3 Front(float distance = 1.2f) => P.transform.position + P.transform.forward * distance;
-	static void Press(ActiveAbility ability) => ability.button.onClick.Invoke();
 	static Health Hp(Animal animal) => animal.GetAbility<Health>();
 	static int Money => GameManager.Instance.Money;
 	static SuperAttackAbility Super => P.GetComponentsInChildren<SuperAttackAbility>(true).First(a => a.GetType() == typeof(SuperAttackAbility));
@@ -211,13 +208,7 @@ public class CombatTests : GameTest
 	public void G8_GrabCarriesFoodBlocksAttackAndFeedsAYoungOnRelease()
 	{
 		LoadWorld();
-		A<AgeAbility>().SetCustom(1);
-		Object.Instantiate(GamePrefabs.Instance.allys[0], new Vector3(1, 0, 0), Quaternion.identity);
-		EngineHost.Step(2);
-		Press(A<GetAllysAbility>());
-		P.transform.position = new Vector3(0, 0, -5);
-		EngineHost.Step(2);
-		Press(A<MakeChildAbility>());
+		Press(AdultAtDenWithFemale());
 		EngineHost.Run(18);
 		var timer = A<MakeChildAbility>().childsTimerBar;
 		Assert.InRange(timer.fillAmount, 0.8f, 0.9f);

@@ -50,6 +50,22 @@ public abstract class GameTest : IDisposable
 		return Player.Instance;
 	}
 
+	protected static Player P => Player.Instance;
+	protected static T A<T>() where T : Ability => P.GetAbility<T>();
+	protected static void Press(ActiveAbility ability) => ability.button.onClick.Invoke();
+
+	/// <summary>An adult player with a recruited female, at the den.</summary>
+	protected static MakeChildAbility AdultAtDenWithFemale()
+	{
+		A<AgeAbility>().SetCustom(1);
+		UnityEngine.Object.Instantiate(GamePrefabs.Instance.allys[0], P.transform.position + Vector3.right, Quaternion.identity);
+		EngineHost.Step(2);
+		Press(A<GetAllysAbility>());
+		P.transform.position = new Vector3(0, 0, -5);
+		EngineHost.Step(2);
+		return A<MakeChildAbility>();
+	}
+
 	public void Dispose()
 	{
 		Scenes.PlayerKit = Factory.PlayerKit;

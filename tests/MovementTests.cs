@@ -8,8 +8,6 @@ public class MovementTests : GameTest
 {
 	Player p;
 
-	T A<T>() where T : Ability => p.GetAbility<T>();
-
 	static void Axes(float horizontal, float vertical)
 	{
 		CrossPlatformInputManager.SetAxis("Horizontal", horizontal);

@@ -10,28 +10,12 @@ using Object = UnityEngine.Object;
 
 public class WorldTests : GameTest
 {
-	static Player P => Player.Instance;
-	static T A<T>() where T : Ability => P.GetAbility<T>();
 	static GameManager GM => GameManager.Instance;
 
 	static AllyAbility Ally(Vector3 offset)
 	{
 		var go = Object.Instantiate(GamePrefabs.Instance.allys[0], P.transform.position + offset, Quaternion.identity);
 		return go.GetComponent<Animal>().GetAbility<AllyAbility>();
-	}
-
-	static void Press(ActiveAbility ability) => ability.button.onClick.Invoke();
-
-	/// <summary>An adult player with a recruited female, at the den.</summary>
-	static MakeChildAbility AdultAtDenWithFemale()
-	{
-		A<AgeAbility>().SetCustom(1);
-		Ally(new Vector3(1, 0, 0));
-		EngineHost.Step(2);
-		Press(A<GetAllysAbility>());
-		P.transform.position = new Vector3(0, 0, -5);
-		EngineHost.Step(2);
-		return A<MakeChildAbility>();
 	}
 
 	static ChildAbility[] Young() => Object.FindObjectsOfType<ChildAbility>();
