@@ -24,11 +24,7 @@ public class AgeAbility : CustomizeAbillity
         totalObjects = ages.Count;
         // The age is known before any AbilityStart, so abilities that read currentAge at their
         // start find it.
-        if (selected < 0 || selected >= totalObjects)
-        {
-            selected = 0;
-        }
-        currentAge = ages[selected];
+        SelectAge();
     }
 
     public override void AbilityStart()
@@ -37,15 +33,21 @@ public class AgeAbility : CustomizeAbillity
         Set();
     }
 
-    protected override void Set()
+    /// <summary>
+    /// An out-of-range selection (IndexOf gives -1 for an unknown age) falls back to the first age.
+    /// </summary>
+    void SelectAge()
     {
-        // An out-of-range selection (IndexOf gives -1 for an unknown age) falls back to the first
-        // age.
         if (selected < 0 || selected >= ages.Count)
         {
             selected = 0;
         }
         currentAge = ages[selected];
+    }
+
+    protected override void Set()
+    {
+        SelectAge();
         animal.transform.localScale = Vector3.one * currentAge.scale;
 
         if (SetAgeAction != null)
