@@ -443,6 +443,8 @@ public static class Factory
 	{
 		var bot = Animal<Bot>(name, side, size, Vector3.zero, null, kit);
 		bot.tag = tag;
+		// A predator turns to the prey it reached, so its front trigger holds it.
+		bot.mustLookOnTarget = kit.Contains(typeof(AgressiveAbility));
 		bot.GetComponentInChildren<Health>().maxValue = 50 * size;
 		Add<Food>(bot.gameObject).size = size / 2;
 		Add<PositionControl>(bot.gameObject);

@@ -238,8 +238,10 @@ public class HuntAbility : ActiveAbility
                         }
                     }
 
-                    // If the grab ability accepts the body, it becomes food and is picked up, and
-                    // the hunt ends at once.
+                    // The body becomes food, tagged as AttackAbility tags its kills; if the grab
+                    // ability accepts it, it is picked up, and the hunt ends at once.
+                    Food itemFood = nearBotTarget.GetComponentInChildren<Food>();
+                    nearBotTarget.gameObject.tag = itemFood && itemFood.isSpecial ? "specialFood" : "food";
                     if (grabAbility.CheckItem(nearBotTarget.gameObject))
                     {
                         grabAbility.food = nearBotTarget.gameObject.AddComponent<Food>();

@@ -38,8 +38,18 @@ public class PredatorAbility : PassiveAbility
 					Health healthAbility = otherAnimal.GetAbility<Health>();
 					if (otherAnimal.side == Animal.Side.Neutral)
 					{
-						if (healthAbility != null)
+						if (healthAbility != null && !healthAbility.isUneatable)
 						{
+							CheckAnimalTag(ref otherAnimal);
+							eatAbility.food = Food.Check(otherAnimal.gameObject);
+							eatAbility.CheckItem(otherAnimal.gameObject);
+							if (playerCanMoveAnimals)
+							{
+								grabAbility.CheckItem(otherAnimal.gameObject);
+							}
+							// Tracked no more; the break keeps the enumerator valid.
+							itemsToCheck.Remove(health);
+							break;
 						}
 					}
 				}

@@ -230,7 +230,7 @@ public class CombatTests : GameTest
 	}
 
 	[Fact]
-	public void G13_HuntLeapsOntoANearRabbitKillsPaysAndCarriesIt()
+	public void G13_HuntLeapsOntoANearRabbitKillsPaysCarriesAndPutsItDown()
 	{
 		LoadWorld();
 		var rabbit = Bot(0, new Vector3(3, 0, 0));
@@ -244,8 +244,18 @@ public class CombatTests : GameTest
 		Assert.Equal(0, Hp(rabbit).Value);
 		Assert.Equal(50, Hp(far).Value);
 		Assert.Equal(25, Money);
-		Assert.Same(rabbit.gameObject, A<GrabAbility>().foodInMouth.gameObject);
-		Assert.Same(A<GrabAbility>().mouth, rabbit.transform.parent);
+		var grab = A<GrabAbility>();
+		Assert.Same(rabbit.gameObject, grab.foodInMouth.gameObject);
+		Assert.Same(grab.mouth, rabbit.transform.parent);
+		Assert.True(grab.button.gameObject.activeSelf);
+		Assert.False(A<AttackAbility>().active);
+		Press(grab);
+		EngineHost.Step();
+		Assert.Null(rabbit.transform.parent);
+		Assert.True(A<AttackAbility>().active);
+		far.transform.position = P.transform.position + new Vector3(-3, 0, 0);
+		EngineHost.Run(1.1f);
+		Assert.True(hunt.button.gameObject.activeSelf);
 	}
 
 	[Theory]
@@ -299,18 +309,40 @@ public class CombatTests : GameTest
 		Assert.True(GameManager.Instance.losePanel.activeSelf);
 	}
 
-	[Fact]
-	public void G21_ADeadRabbitEnteringThePredatorsTriggerBecomesFood()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void G21_ANeutralDyingInOrEnteringThePredatorsTriggerBecomesFood(bool diesInFront)
 	{
 		LoadWorld();
-		var rabbit = Bot(0, new Vector3(0, 0, 50));
-		EngineHost.Step();
+		A<PredatorAbility>().playerCanMoveAnimals = true;
+		var rabbit = Bot(0, diesInFront ? Front() : new Vector3(0, 0, 50));
+		EngineHost.Step(2);
 		Hp(rabbit).ApplyDamage(1000, true);
 		rabbit.transform.position = Front();
 		EngineHost.Step(2);
 		var eat = A<EatAbility>();
+		Assert.Equal("food", rabbit.tag);
 		Assert.Same(rabbit.GetComponent<Food>(), eat.food);
 		Assert.True(eat.button.gameObject.activeSelf);
+		Assert.Equal(diesInFront, A<GrabAbility>().active);
+		Press(eat);
+		EngineHost.Run(11);
+		Assert.True(rabbit == null);
+		Assert.Equal(25, Money);
+	}
+
+	[Fact]
+	public void AnUneatableNeutralDyingInFrontStaysAnAnimal()
+	{
+		LoadWorld();
+		var rabbit = Bot(0, Front());
+		EngineHost.Step(2);
+		Hp(rabbit).isUneatable = true;
+		Hp(rabbit).ApplyDamage(1000, true);
+		EngineHost.Step(2);
+		Assert.Equal("Animal", rabbit.tag);
+		Assert.Null(A<EatAbility>().food);
 	}
 
 	[Fact]

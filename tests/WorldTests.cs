@@ -95,6 +95,10 @@ public class WorldTests : GameTest
 		P.transform.position = -bot.transform.position.normalized * 60;
 		EngineHost.Step(3);
 		Assert.True(bot == null);
+		// A wolf that reached the player facing away turns and bites.
+		Object.Instantiate(GamePrefabs.Instance.bots[2], P.transform.position + Vector3.forward * 1.5f, Quaternion.identity);
+		EngineHost.Run(2.5f);
+		Assert.True(A<Health>().Value < 90);
 	}
 
 	[Fact]
