@@ -26,6 +26,7 @@ static class Program
 		UnityEngine.Object.FindObjectOfType<SceneSwaper>().NextScene(); // the play button, pressed
 		EngineHost.Step();
 		Scenes.FinishTutorial();
+		GameObject.Find("Resume").GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); // the pause panel closed
 		CrossPlatformInputManager.SetAxis("Horizontal", Arg(1, 0));
 		CrossPlatformInputManager.SetAxis("Vertical", Arg(2, 1));
 		for (int s = 0; s < seconds; s++)

@@ -90,8 +90,8 @@ public static class Scenes
 			var row = Ui<BuyableAbility>(abilities.transform, type.Name);
 			row.abilityTypeName = type.FullName;
 			row.price = 500;
-			row.buyButton = Btn(row.transform, "Buy").gameObject;
-			row.priceText = Label(row.transform, "Price", "500");
+			row.buyButton = Btn(row.transform, "Buy", row.Buy).gameObject;
+			row.priceText = Label(row.transform, "Price");
 		}
 
 		// Skins: each item is a button that buys or selects its skin.
@@ -170,10 +170,14 @@ public static class Scenes
 		ui.fadeScreen.color = ui.damageFader.color = new Color(0, 0, 0, 0);
 		ui.mainButtons = Hud.buttons.gameObject;
 		Ui<ControlsPanel>(canvas, "ControlsPanel");
+		// The pause panel holds the menu's shop; it is shown at the load, so the shop starts and applies the
+		// saved levels. Pause shows it again, Resume hides it.
 		var events = Ui<GameSceneFlurryEvents>(canvas, "PausePanel");
 		Btn(events.transform, "MoreGames", events.MoreGamesButtonClick);
 		Btn(events.transform, "Review", events.ReviewButtonClick);
-		events.gameObject.SetActive(false);
+		Btn(events.transform, "Resume", () => events.gameObject.SetActive(false));
+		Btn(canvas, "Pause", () => events.gameObject.SetActive(true));
+		Shop(events.transform, player);
 
 		// GameManager: info text, lose panel (its continue button shows the rewarded video), map marks, tutorial first.
 		gm.state = GameManager.GameState.Tutorial;

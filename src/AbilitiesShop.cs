@@ -77,6 +77,13 @@ public class AbilitiesShop : ShopPanel {
             }
 
             buyableAbilities = GetComponentsInChildren<BuyableAbility>(true);
+            for (int i = 0; i < buyableAbilities.Length; i++)
+            {
+                // The index is what the buy button passes back to Buy.
+                buyableAbilities[i].shop = this;
+                buyableAbilities[i].index = i;
+                buyableAbilities[i].Awake();
+            }
 
             // Если в данный момент выбрали не того, то загружаем нового!
             var skinsShop = SkinsShop.Instance;
@@ -142,10 +149,12 @@ public class AbilitiesShop : ShopPanel {
 		if (buyableAbilities != null) {
 			foreach (var b in buyableAbilities) {
 				// A missing key reads as 0, meaning not bought. Unbought abilities are
-				// deactivated, with the shop as key.
+				// deactivated, with the shop as key; bought ones are unlocked.
 				b.bought = PlayerPrefs.GetInt(AbilityName(b.ability, selectedSkin) + "_bought") != 0;
 				if (!b.bought) {
 					b.ability.AddDeactivator(this);
+				} else {
+					b.ability.RemoveDeactivator(this);
 				}
 			}
 		}
@@ -194,6 +203,21 @@ public class AbilitiesShop : ShopPanel {
 		UpdateScreen();
 	}
 	
+	/// <summary>
+	/// Buys the paid ability for the selected skin; with too few coins nothing changes.
+	/// </summary>
+	public void Buy(int index) {
+		var shopAbility = buyableAbilities[index];
+
+		if (GameManager.Instance.Buy(shopAbility.price)) {
+			shopAbility.bought = true;
+			shopAbility.ability.RemoveDeactivator(this);
+			SavePlayerPrefs();
+		}
+
+		UpdateScreen();
+	}
+	
 	void UpdateScreen() {
 		foreach (var u in upgradableAbilities)
 			if (u) {
@@ -213,6 +237,13 @@ public class AbilitiesShop : ShopPanel {
 					u.priceText.text = u.levelsPrices[a.level].ToString();
 				}
 			}
+
+		// A bought ability hides its buy button and price.
+		foreach (var b in buyableAbilities) {
+			b.buyButton.SetActive(!b.bought);
+			b.priceText.gameObject.SetActive(!b.bought);
+			b.priceText.text = b.price.ToString();
+		}
 	}
 
 	public override void OnChange() {

@@ -17,6 +17,12 @@ public class BuyableAbility : MonoBehaviour {
 
   public bool bought;
 
+  [HideInInspector]
+  public int index;
+
+  [HideInInspector]
+  public AbilitiesShop shop;
+
   void OnValidate() {
     if (ability != null) {
       abilityTypeName = ability.GetType().FullName;
@@ -31,5 +37,9 @@ public class BuyableAbility : MonoBehaviour {
         break;
       }
     }
+  }
+
+  public void Buy() {
+    shop.Buy(index);
   }
 }

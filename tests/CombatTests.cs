@@ -115,6 +115,7 @@ public class CombatTests : GameTest
 		var hp = Hp(wolf);
 		hp.maxValue = 1000;
 		hp.Value = 1000;
+		Buy<PoisonAttackAbility>();
 		var poison = A<PoisonAttackAbility>();
 		Press(poison);
 		// The super attack it extends hits as well.

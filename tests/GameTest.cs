@@ -2,7 +2,9 @@
 // folder and Random seeded, and loads the example's scenes as the start does.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The engine stand-in is static: tests run one at a time.
@@ -40,12 +42,13 @@ public abstract class GameTest : IDisposable
 		EngineHost.Step();
 	}
 
-	/// <summary>Loads the world, lets it start and taps the tutorial through, as the start does.</summary>
+	/// <summary>Loads the world, lets it start, taps the tutorial through and closes the pause panel, as the start does.</summary>
 	protected Player LoadWorld()
 	{
 		EngineHost.LoadScene(1);
 		EngineHost.Step();
 		Scenes.FinishTutorial();
+		GameObject.Find("Resume").GetComponent<Button>().onClick.Invoke();
 		EngineHost.Step();
 		return Player.Instance;
 	}
@@ -53,6 +56,14 @@ public abstract class GameTest : IDisposable
 	protected static Player P => Player.Instance;
 	protected static T A<T>() where T : Ability => P.GetAbility<T>();
 	protected static void Press(ActiveAbility ability) => ability.button.onClick.Invoke();
+
+	/// <summary>Buys a paid ability (Fly, Poison) in the world's shop, as a player would.</summary>
+	protected static void Buy<T>() where T : Ability
+	{
+		var row = ShopController.Instance.GetComponentsInChildren<BuyableAbility>(true).First(b => b.ability is T);
+		LANRIDOR.GameManager.Instance.AddMoney(row.price);
+		row.buyButton.GetComponent<Button>().onClick.Invoke();
+	}
 
 	/// <summary>An adult player with a recruited female, at the den.</summary>
 	protected static MakeChildAbility AdultAtDenWithFemale()

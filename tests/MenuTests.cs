@@ -50,14 +50,14 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void M2_UpgradeAttackWithCoins()
+	public void M2_UpgradeInTheMenuAndBuyInTheWorld()
 	{
 		LoadMenu();
-		GameManager.Instance.AddMoney(1000);
+		GameManager.Instance.AddMoney(600);
 		var row = Row<AttackAbility>();
 		Press(row.buyButton);
 		var attack = (AttackAbility)row.ability;
-		Assert.Equal(900, Coins);
+		Assert.Equal(500, Coins);
 		Assert.Equal(1, attack.level);
 		Assert.Equal(attack.perLevelDamage[1], attack.damage);
 		Assert.Equal(0.25f, row.bar.fillImage.fillAmount);
@@ -66,12 +66,36 @@ public class MenuTests : GameTest
 		Assert.Equal(1, GBNHZshow.Instance.ShowCount("upgrade"));
 		var upgrade = Assert.Single(Analytics.Flurry.Events, e => e.name == "Upgrade");
 		Assert.Equal("1", upgrade.parameters[attack.name]);
+
+		// The world's shop applies the saved levels and its upgrades at once; a paid ability is locked there until bought.
+		LoadWorld();
+		Assert.Equal(15, A<AttackAbility>().damage);
+		Press(Row<Health>().buyButton);
+		Assert.Equal((120, 120), (A<Health>().maxValue, A<Health>().Value));
+		var fly = InShop<BuyableAbility>().First(b => b.ability is FlyAbility);
+		Assert.Same(A<FlyAbility>(), fly.ability);
+		Press(fly.buyButton);
+		Assert.Equal(400, Coins);
+		Assert.False(fly.bought);
+		Assert.True(fly.buyButton.activeSelf);
+		Scenes.Hud.Button("Fly").onClick.Invoke();
+		Assert.False(A<FlyAbility>().active);
+		GameManager.Instance.AddMoney(100);
+		Press(fly.buyButton);
+		Assert.Equal(0, Coins);
+		Assert.False(fly.buyButton.activeSelf);
+		Assert.False(fly.priceText.gameObject.activeSelf);
+		Assert.Equal(1, PlayerPrefs.GetInt("Ability_FlyAbility_skin0_bought"));
+		Scenes.Hud.Button("Fly").onClick.Invoke();
+		Assert.True(A<FlyAbility>().active);
 	}
 
 	[Fact]
-	public void M3_SkinBoughtAndSelectedWithItsLevels()
+	public void M3_SkinBoughtAndSelectedWithItsLevelsAndLocks()
 	{
 		PlayerPrefs.SetInt(AttackLevelKey, 2);
+		PlayerPrefs.SetInt("Ability_FlyAbility_skin0_bought", 1);
+		bool FlyLocked() => InShop<BuyableAbility>().First(b => b.ability is FlyAbility).ability.deactivators.Contains(AbilitiesShop.Instance);
 		LoadMenu();
 		GameManager.Instance.AddMoney(600);
 		Press(GameObject.Find("SkinsTab"));
@@ -84,6 +108,7 @@ public class MenuTests : GameTest
 		Assert.Equal(1, SkinsShop.Instance.selectedSkin);
 		Press(GameObject.Find("AbilitiesTab"));
 		Assert.Equal(0, Row<AttackAbility>().ability.level);
+		Assert.True(FlyLocked());
 		Reload();
 		Assert.Equal(1, SkinsShop.Instance.selectedSkin);
 		Assert.True(InShop<SkinShopItem>()[1].stateText.gameObject.activeSelf);
@@ -92,6 +117,7 @@ public class MenuTests : GameTest
 		Press(GameObject.Find("AbilitiesTab"));
 		Assert.Equal(0, SkinsShop.Instance.selectedSkin);
 		Assert.Equal(2, Row<AttackAbility>().ability.level);
+		Assert.False(FlyLocked());
 		Assert.Equal(100, Coins);
 	}
 

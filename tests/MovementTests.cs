@@ -95,6 +95,7 @@ public class MovementTests : GameTest
 	public void G11_FlyTakesOffSteersAndLands(bool landButton)
 	{
 		p = LoadWorld();
+		Buy<FlyAbility>();
 		var fly = A<FlyAbility>();
 		Press("Fly");
 		Near(new Vector3(0, 15, 0), p.rb.velocity);
@@ -255,6 +256,7 @@ public class MovementTests : GameTest
 	public void FlightLevelsShapeSpeedAndTilt()
 	{
 		p = LoadWorld();
+		Buy<FlyAbility>();
 		A<FlightSpeedAbility>().level = A<FlightVectorAbility>().level = 5;
 		A<FlightSpeedAbility>().UpdateLevel();
 		A<FlightVectorAbility>().UpdateLevel();
@@ -270,6 +272,7 @@ public class MovementTests : GameTest
 	public void LowSleepinessForcesSleepOnTheGroundNotInFlight()
 	{
 		p = LoadWorld();
+		Buy<FlyAbility>();
 		Press("Fly");
 		A<Sleepinness>().Value = 3;
 		EngineHost.Step(2);
@@ -373,6 +376,7 @@ public class MovementTests : GameTest
 	public void AbilityStateChangesOnlyWhenItFlips()
 	{
 		p = LoadWorld();
+		Buy<FlyAbility>();
 		A<FlyAbility>().Activate();
 		p.rb.velocity = Vector3.zero;
 		A<FlyAbility>().Activate();
