@@ -275,7 +275,6 @@ public static class Scenes
 		limit.limitB = Obj("MapLimitB", null, new Vector3(200, 0, 200)).transform;
 
 		Add<AdsControl>(Obj("AdsControl")).seconds = 30;
-		Add<LANRIDORFlurry>(Obj("LANRIDORFlurry"));
 	}
 
 	static Transform Points(string name, int count, float radius)

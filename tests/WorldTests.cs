@@ -171,14 +171,20 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void G27_SessionAndButtonEventsLogged()
+	public void G27_PausePanelEventsLoggedByOneLastingAnalyticsObject()
 	{
 		LoadWorld();
+		void PressInPanel(string button) => GameObject.Find(button).GetComponent<Button>().onClick.Invoke();
+		PressInPanel("Pause");
+		PressInPanel("MoreGames");
+		PressInPanel("Review");
 		Assert.True(Flurry.SessionStarted);
-		var panel = GameObject.Find("Canvas").GetComponentInChildren<GameSceneFlurryEvents>(true).transform;
-		panel.Find("MoreGames").GetComponent<Button>().onClick.Invoke();
-		panel.Find("Review").GetComponent<Button>().onClick.Invoke();
-		Assert.Equal(new[] { "Init Flurry for game ", "Tap More Games PW", "Tap Review App PW" }, Flurry.Events.Select(e => e.name));
+		LoadMenu();
+		LoadWorld();
+		PressInPanel("Pause");
+		PressInPanel("MoreGames");
+		Assert.Single(Object.FindObjectsOfType<LANRIDORFlurry>());
+		Assert.Equal(new[] { "Tap More Games PW", "Tap Review App PW", "Init Flurry for game ", "Tap More Games PW" }, Flurry.Events.Select(e => e.name));
 	}
 
 	[Fact]
