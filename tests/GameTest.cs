@@ -57,10 +57,14 @@ public abstract class GameTest : IDisposable
 	protected static T A<T>() where T : Ability => P.GetAbility<T>();
 	protected static void Press(ActiveAbility ability) => ability.button.onClick.Invoke();
 
-	/// <summary>Buys a paid ability (Fly, Poison) in the world's shop, as a player would.</summary>
+	/// <summary>The shop's row of a paid ability (Fly, Poison).</summary>
+	protected static BuyableAbility PaidRow<T>() where T : Ability =>
+		ShopController.Instance.GetComponentsInChildren<BuyableAbility>(true).First(b => b.ability is T);
+
+	/// <summary>Buys a paid ability in the world's shop, as a player would.</summary>
 	protected static void Buy<T>() where T : Ability
 	{
-		var row = ShopController.Instance.GetComponentsInChildren<BuyableAbility>(true).First(b => b.ability is T);
+		var row = PaidRow<T>();
 		LANRIDOR.GameManager.Instance.AddMoney(row.price);
 		row.buyButton.GetComponent<Button>().onClick.Invoke();
 	}

@@ -72,7 +72,7 @@ public class MenuTests : GameTest
 		Assert.Equal(15, A<AttackAbility>().damage);
 		Press(Row<Health>().buyButton);
 		Assert.Equal((120, 120), (A<Health>().maxValue, A<Health>().Value));
-		var fly = InShop<BuyableAbility>().First(b => b.ability is FlyAbility);
+		var fly = PaidRow<FlyAbility>();
 		Assert.Same(A<FlyAbility>(), fly.ability);
 		Press(fly.buyButton);
 		Assert.Equal(400, Coins);
@@ -95,7 +95,7 @@ public class MenuTests : GameTest
 	{
 		PlayerPrefs.SetInt(AttackLevelKey, 2);
 		PlayerPrefs.SetInt("Ability_FlyAbility_skin0_bought", 1);
-		bool FlyLocked() => InShop<BuyableAbility>().First(b => b.ability is FlyAbility).ability.deactivators.Contains(AbilitiesShop.Instance);
+		bool FlyLocked() => PaidRow<FlyAbility>().ability.deactivators.Contains(AbilitiesShop.Instance);
 		LoadMenu();
 		GameManager.Instance.AddMoney(600);
 		Press(GameObject.Find("SkinsTab"));
@@ -286,7 +286,7 @@ public class MenuTests : GameTest
 	{
 		PlayerPrefs.SetInt("Ability_FlyAbility_skin0_bought", bought ? 1 : 0);
 		LoadMenu();
-		var row = InShop<BuyableAbility>().First(b => b.ability is FlyAbility);
+		var row = PaidRow<FlyAbility>();
 		Assert.Equal(bought, row.bought);
 		Assert.Equal(!bought, row.ability.deactivators.Contains(AbilitiesShop.Instance));
 	}
