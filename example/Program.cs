@@ -25,6 +25,7 @@ static class Program
 		Status();
 		UnityEngine.Object.FindObjectOfType<SceneSwaper>().NextScene(); // the play button, pressed
 		EngineHost.Step();
+		EngineHost.Step(); // the world's first frame, drawn before anything is pressed
 		Scenes.FinishTutorial();
 		GameObject.Find("Resume").GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); // the pause panel closed
 		CrossPlatformInputManager.SetAxis("Horizontal", Arg(1, 0));
