@@ -56,6 +56,8 @@ public class AllyAbility : PassiveAbility
 	{
 		peacefulAbility.AddDeactivator (this);
 		isAlly = false;
+		if (ally != null)
+			ally.GetAbility<GetAllysAbility>().allies.Remove(this);
 		ally = null;
 		animal.side = Animal.Side.Enemie;
 		pathFindAbility.target = Player.Instance.transform;
@@ -185,15 +187,15 @@ public class AllyAbility : PassiveAbility
 
 	public void SetAlly (Animal animal)
 	{
-		// Within this method animal is the parameter, not the inherited field. The cast gives null
+		// The parameter is the animal followed; this creature is this.animal. The cast gives null
 		// for a non-Bot.
-		BotManager.Instance.bots.Remove(animal as Bot);
+		BotManager.Instance.bots.Remove(this.animal as Bot);
 
 
 		peacefulAbility.AddDeactivator (this);
 		isAlly = true;
 		ally = animal;
-		animal.side = Animal.Side.Ally;
+		this.animal.side = Animal.Side.Ally;
 		pathFindAbility.target = ally.transform;
 		triggerCollider.itemCheckers.Add(this);
 	}

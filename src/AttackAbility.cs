@@ -167,7 +167,7 @@ public class AttackAbility : ActiveAbility
 			moveAbility.delay += animationDuration;
 
 		if (endurance != null) {
-			endurance.Change(-5f);
+			endurance.Change(-enduranceCost);
 		}
     }
 

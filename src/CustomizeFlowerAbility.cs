@@ -29,7 +29,7 @@ public class CustomizeFlowerAbility : CustomizeAbillity
 			AbilityAwake();
 		int count = materials.Length;
 		int badnessIterator = 0;
-		if(count > 0 && renderers.Length > 0)
+		if(count > 0 && renderers != null && renderers.Length > 0)
 		{
 			if(count == 1)
 			{

@@ -18,7 +18,7 @@ public class GrabAbility : ActiveAbility
     private EatAbility eatAbility;
     private AttackAbility attackAbility;
     private MakeChildAbility makeChildAbility;
-    private List<ChildAbility> childs;
+    private List<ChildAbility> childs = new List<ChildAbility>();
 
     [HideInInspector]
     public Food food;
@@ -36,7 +36,7 @@ public class GrabAbility : ActiveAbility
         triggerCollider.itemCheckers.Add(this);
         
         makeChildAbility = GetAbility<MakeChildAbility>();
-        // The child list exists only for animals that can have children.
+        // Animals that can have children start with a fresh child list.
         if(makeChildAbility != null)
         {
             childs = new List<ChildAbility>();
@@ -54,8 +54,8 @@ public class GrabAbility : ActiveAbility
                 foodInMouth = food;
                 if(attackAbility != null)
                 {
-                    // Attacking is blocked while carrying, and Update and UncheckItem lift the
-                    // block once the mouth is empty.
+                    // Attacking is blocked while carrying; the release, Update and UncheckItem
+                    // lift the block once the mouth is empty.
                     attackAbility.AddDeactivator(this);
                     if(attackAbility.enemyHealthBar != null)
                     {
@@ -99,7 +99,8 @@ public class GrabAbility : ActiveAbility
             }
             foodInMouth.SetTrigger(false);
             foodInMouth.transform.parent = null;
-            attackAbility.RemoveDeactivator(foodInMouth);
+            if(attackAbility != null)
+                attackAbility.RemoveDeactivator(this);
             if (foodRigidbody)
             {
                 foodRigidbody.isKinematic = false;
@@ -123,7 +124,8 @@ public class GrabAbility : ActiveAbility
         base.Update();
         if (foodInMouth == null)
         {
-            attackAbility.RemoveDeactivator(this);
+            if(attackAbility != null)
+                attackAbility.RemoveDeactivator(this);
         }
         else
         {
@@ -226,7 +228,7 @@ public class GrabAbility : ActiveAbility
                 }
             }
         }
-        if (foodInMouth == null)
+        if (foodInMouth == null && attackAbility != null)
         {
             attackAbility.RemoveDeactivator(this);
         }

@@ -253,7 +253,8 @@ public class HuntAbility : ActiveAbility
                 }
 
 
-                // On contact without a grab the scan restarts; active is already false here.
+                // On contact without a grab the hunt ends too and the scan restarts.
+                AddDeactivator(this);
                 StartChecking();
             }
         }

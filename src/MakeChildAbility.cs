@@ -85,9 +85,8 @@ public class MakeChildAbility : ActiveAbility
 				}
 			}
 
-		// This is the same list object as the ally list, so RemoveAll also drops already-mated
-		// allies and children from the allies themselves.
-		List<AllyAbility> allFemales = getAllysAbility.allies;
+		// A copy of the ally list, so already-mated allies and children stay in the group.
+		List<AllyAbility> allFemales = new List<AllyAbility>(getAllysAbility.allies);
 		allFemales.RemoveAll(delegate (AllyAbility o) {return o.iFuckedWithYou || o.GetAbility<ChildAbility>() != null;});
 		AllyAbility female = allFemales.RandomItem();
 		// If no female is picked or no den was found, the attempt is cancelled and every activator
@@ -199,10 +198,9 @@ public class MakeChildAbility : ActiveAbility
 
 		rememberedFemale = female;
 
-		// The int Range excludes its max, and the loop runs childCount + 1 times. With
-		// childsPerBirth 1, Range(1,1) gives 1 and two children spawn; with 3, two or three spawn.
-		int childCount = Random.Range(1, childsPerBirth);
-		for (int i = 0; i <= childCount; ++i)
+		// The int Range excludes its max, so 1 to childsPerBirth children spawn.
+		int childCount = Random.Range(1, childsPerBirth + 1);
+		for (int i = 0; i < childCount; ++i)
 		{
 			MakeChild(female);
 		}
@@ -265,8 +263,8 @@ public class MakeChildAbility : ActiveAbility
 	}
 
 	/// <summary>
-	/// Adds one to the stored grown count, rewrites the saved positions and moves one unit out of
-	/// childsCount.
+	/// Adds one to the stored grown count, saves the positions of this run's grown children after the
+	/// earlier saved ones and moves one unit out of childsCount.
 	/// </summary>
 	public void AddGrownChild(ChildAbility grownChild)
 	{
@@ -278,9 +276,9 @@ public class MakeChildAbility : ActiveAbility
 		grownChilds.Add(newGrownChild);
 		
 		PlayerPrefs.SetInt("grownChildsCount", savedGrownChildsCount + 1);
-		for (int i = 0; i < savedGrownChildsCount; ++i)
+		for (int i = 0; i < grownChilds.Count; ++i)
 		{
-			PlayerPrefs.SetString("grownChild_" + i, grownChilds[i].position.ToString());
+			PlayerPrefs.SetString("grownChild_" + (savedGrownChildsCount + 1 - grownChilds.Count + i), grownChilds[i].position.ToString());
 		}
 		
 		childsCount -= 1;

@@ -122,7 +122,7 @@ public class MoveAbility : PassiveAbility
 				{
 					moveAudioSource.clip = moveSound;
 					moveAudioSource.volume = 10f;
-					moveAudioSource.UnPause();
+					moveAudioSource.Play();
 				}
 			}
 			else if (velocity < .3f)

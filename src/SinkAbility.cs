@@ -57,12 +57,7 @@ public class SinkAbility : PassiveAbility
             }
             return true;
         }
-        // Any checked item that is not water ends the sinking.
-        isSinked = false;
-        if (sinkCoroutine != null)
-        {
-            StopCoroutine(sinkCoroutine);
-        }
+        // Other items leave the sinking as it is: only leaving the water ends it.
         return false;
     }
 

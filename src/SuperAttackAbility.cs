@@ -105,7 +105,7 @@ public class SuperAttackAbility : ActiveAbility {
 				}
 
 				// Показывает здоровье врага игроку
-				if (playerAbility && otherHealth.maxValue != float.PositiveInfinity) {
+				if (playerAbility && otherHealth != null && otherHealth.maxValue != float.PositiveInfinity) {
 					ShowEnemyHealth(otherHealth.Value / otherHealth.maxValue);
 				}
 			}

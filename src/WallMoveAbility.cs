@@ -169,7 +169,9 @@ public class WallMoveAbility : MoveAbility {
   IEnumerator FallCoroutine(bool withTranslate = true) {
     moveDirection = zero;
     Player.Instance.joystick = zero;
-    buttonFall.SetActive(false);
+    if (buttonFall != null) {
+      buttonFall.SetActive(false);
+    }
     falling = true;
     if (withTranslate) {
       animalTransform.Translate(Vector3.up * 5f);

@@ -231,6 +231,21 @@ public class CombatTests : GameTest
 	}
 
 	[Fact]
+	public void GrabCarriesAndReleasesForAnAnimalThatMakesNoYoung()
+	{
+		Scenes.PlayerKit = Factory.PlayerKit.Where(k => k != typeof(MakeChildAbility)).ToArray();
+		LoadWorld();
+		var apple = Fruit(0, Front(1));
+		EngineHost.Step(2);
+		Press(A<GrabAbility>());
+		EngineHost.Step();
+		Assert.Same(A<GrabAbility>().mouth, apple.transform.parent);
+		Press(A<GrabAbility>());
+		EngineHost.Step();
+		Assert.Null(apple.transform.parent);
+	}
+
+	[Fact]
 	public void G13_HuntLeapsOntoANearRabbitKillsPaysCarriesAndPutsItDown()
 	{
 		LoadWorld();

@@ -36,6 +36,10 @@ public class MovementTests : GameTest
 		Assert.Equal(90, p.transform.eulerAngles.y, 1);
 		Near(Vector3.zero, p.rb.velocity);
 		Assert.Equal(65, A<Endurance>().Value, 1);
+		A<MoveAbility>().moveSound = AudioClip.Create("move", 1, 1, 44100, false);
+		p.transform.position += Vector3.forward;
+		EngineHost.Step();
+		Assert.True(p.audioSource.isPlaying);
 	}
 
 	[Fact]
@@ -193,7 +197,9 @@ public class MovementTests : GameTest
 	{
 		p = LoadWorld();
 		p.transform.position = new Vector3(0, 0, 20);
-		EngineHost.Run(2.9f);
+		EngineHost.Run(1);
+		Object.Instantiate(GamePrefabs.Instance.fruits[0], p.transform.position + Vector3.right, Quaternion.identity);
+		EngineHost.Run(1.9f);
 		Assert.Equal(100, A<Health>().Value);
 		Assert.Equal(0.3f, A<MoveAbility>().speedMultiplyer);
 		Assert.True(p.rb.velocity.y > 0.5f);

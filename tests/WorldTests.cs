@@ -59,7 +59,7 @@ public class WorldTests : GameTest
 		var make = AdultAtDenWithFemale();
 		Press(make);
 		EngineHost.Run(8);
-		Assert.NotEmpty(Young());
+		Assert.Single(Young());
 		for (int i = 0; i < 5; i++)
 		{
 			Object.Instantiate(GamePrefabs.Instance.fruits[0], P.transform.position + P.transform.forward, Quaternion.identity);
@@ -70,8 +70,18 @@ public class WorldTests : GameTest
 		}
 		EngineHost.Step();
 		Assert.Equal(1, PlayerPrefs.GetInt("grownChildsCount"));
+		Assert.NotEqual("", PlayerPrefs.GetString("grownChild_0"));
 		var grown = Assert.Single(Object.FindObjectsOfType<Bot>(), b => b.name.StartsWith("Young") && b.GetAbility<Health>().Value > 0);
 		Assert.Equal(1.5f, grown.transform.localScale.x);
+		Assert.True(grown.GetAbility<PeacefulAbility>().active);
+		// Recruited, the grown young stays in the group when the den is pressed with no female left.
+		grown.transform.position = P.transform.position + Vector3.right * 20;
+		EngineHost.Step();
+		grown.transform.position = P.transform.position + Vector3.right;
+		EngineHost.Step(2);
+		Press(A<GetAllysAbility>());
+		Press(make);
+		Assert.Contains(grown.GetAbility<AllyAbility>(), A<GetAllysAbility>().allies);
 	}
 
 	[Fact]

@@ -26,6 +26,9 @@ namespace UnityEngine
 		/// <summary>True after Play until Stop or Pause (clips have no real length here).</summary>
 		public bool isPlaying => playing && !paused;
 
+		/// <summary>Starts the clip from its beginning, paused or not.</summary>
+		public void Play() { playing = true; paused = false; if (m_Clip != null) playedClips.Add(m_Clip); }
+
 		public void PlayOneShot(AudioClip clip) { if (clip != null) playedClips.Add(clip); }
 
 		public void Pause() { if (playing) paused = true; }
