@@ -133,9 +133,9 @@ public class AbilitiesShop : ShopPanel {
 			var minValue = baseUpgrade ? skin.minValue : 0;
 
 			foreach (var u in upgradableAbilities) {
-				int level = PlayerPrefs.GetInt(AbilityName(u.ability, selectedSkin) + "_level", 0);
 				if (u.ability == null)
 					u.Awake();
+				int level = PlayerPrefs.GetInt(AbilityName(u.ability, selectedSkin) + "_level", 0);
 				if (u.ability) {
 					u.ability.level = level + minValue;
 					u.ability.UpdateLevel();

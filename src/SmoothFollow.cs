@@ -59,12 +59,12 @@ public class SmoothFollow : MonoBehaviour
             resultPosition = Vector3.Lerp(transform.position, resultPosition, Time.deltaTime * positionDamping);
             transform.position = resultPosition;
 
-            // Gives 0 at wallClipStartPos and 1 at the target. It drives both the transparency and
-            // the blend of rotation between the two.
-            float normalizedPosition = (transform.position - wallClipStartPos.position).magnitude / (wallClipStartPos.position - target.position).magnitude;
+            // Gives 0 at wallClipStartPos and 1 at the target, or 1 without a wallClipStartPos. It
+            // drives both the transparency and the blend of rotation between the two.
+            float normalizedPosition = wallClipStartPos ? (transform.position - wallClipStartPos.position).magnitude / (wallClipStartPos.position - target.position).magnitude : 1;
             SetTransparency(transparencyByDistanceCurve.Evaluate(normalizedPosition));
 
-            Quaternion newRotation = Quaternion.Lerp(wallClipStartPos.rotation, target.rotation, normalizedPosition);
+            Quaternion newRotation = wallClipStartPos ? Quaternion.Lerp(wallClipStartPos.rotation, target.rotation, normalizedPosition) : target.rotation;
             transform.rotation = Quaternion.Lerp(transform.rotation, newRotation, Time.deltaTime * rotationDamping);
         }
         else

@@ -102,7 +102,9 @@ public class Tutorial : MonoBehaviour
 	/// </summary>
 	void UpdatePanels()
 	{
-		state = TutorialState.InProcess;
+		// A finished tutorial stays ended while stage 0 is loaded again.
+		if (state != TutorialState.End)
+			state = TutorialState.InProcess;
         // stages must have an entry at currentPanel. A null ArrowPosition or TextPosition leaves
         // the arrow or the text panel where it was.
         if (stages[currentPanel].ArrowPosition)
@@ -123,8 +125,8 @@ public class Tutorial : MonoBehaviour
 	public void NextPanel()
 	{
 		currentPanel++;
-		// The end is counted against panels.Length, while the text and positions come from stages.
-		if (currentPanel >= panels.Length)
+		// The end is counted against stages, which hold the text and positions.
+		if (currentPanel >= stages.Length)
 		{
 			currentPanel = 0;
 			if (BackPanel)

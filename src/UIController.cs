@@ -59,8 +59,7 @@ public class UIController : MonoBehaviour
 
     /// <summary>
     /// Spawns an independent bar from the template. These bars are not tracked, so ShowProgress and
-    /// ResetProgressBar never stop them. Each one is deactivated, not destroyed, one second after
-    /// duration ends.
+    /// ResetProgressBar never stop them. Each one is destroyed one second after duration ends.
     /// </summary>
     public void NewProgressBar(Sprite sprite, float startValue, float targetValue, 
         float duration, bool ignoreTimeScale)
@@ -96,6 +95,7 @@ public class UIController : MonoBehaviour
     {
         if (progressBarCoroutine != null) StopCoroutine(progressBarCoroutine);
 
+        progressBarIcon.sprite = sprite;
         if (targetValue > 1)
         {
             targetValue = 1;
@@ -206,7 +206,7 @@ public class UIController : MonoBehaviour
             yield return null;
         }
 
-        targetBar.gameObject.SetActive(false);
+        Destroy(targetBar.gameObject);
     }
 
     public void FadeTo(Color color, float duration)

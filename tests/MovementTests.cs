@@ -62,6 +62,11 @@ public class MovementTests : GameTest
 		p.transform.eulerAngles = new Vector3(0, 180, 0);
 		EngineHost.Run(3);
 		Assert.InRange(cam.position.z, 33, 35);
+		var follow = cam.GetComponent<SmoothFollow>();
+		follow.useWallClip = false;
+		follow.wallClipStartPos = null;
+		EngineHost.Run(3);
+		Near(follow.target.position, cam.position);
 	}
 
 	[Fact]

@@ -137,6 +137,7 @@ public class WorldTests : GameTest
 		EngineHost.LoadScene(1);
 		EngineHost.Step();
 		var tutorial = Tutorial.Instance;
+		tutorial.panels = new GameObject[0]; // the old panel list no longer counts the stages
 		Assert.Equal(0, Time.timeScale);
 		Assert.Equal("Move with the joystick", tutorial.HelpText.text);
 		var next = tutorial.PanelSources.transform.Find("Next").GetComponent<Button>();
@@ -147,6 +148,7 @@ public class WorldTests : GameTest
 		Assert.False(tutorial.gameObject.activeSelf);
 		Assert.Equal(1, Time.timeScale);
 		Assert.Equal(GameManager.GameState.Play, GM.state);
+		Assert.Equal(TutorialState.End, tutorial.State);
 	}
 
 	[Fact]
