@@ -126,9 +126,9 @@ public class Animal : MonoBehaviour {
 	protected virtual void LoadCloudData() {
 		if (LANRIDOR.GameManager.balanceSheetId == null)
 			return;
-		var abilititiesList = LANRIDORCloud.ReadSheet<CloudAbilitiesData>(LANRIDOR.GameManager.balanceSheetId, name.Replace("(Clone)", string.Empty) + "Abilities");
-		if (abilititiesList != null) {
-			foreach (CloudAbilitiesData cloudAbilityData in abilititiesList) {
+		var abilitiesList = LANRIDORCloud.ReadSheet<CloudAbilitiesData>(LANRIDOR.GameManager.balanceSheetId, name.Replace("(Clone)", string.Empty) + "Abilities");
+		if (abilitiesList != null) {
+			foreach (CloudAbilitiesData cloudAbilityData in abilitiesList) {
 				Ability ability = abilities.Find(o => o.name.Equals(cloudAbilityData.name));
 				if (ability != null) {
 					ability.ApplyCloudData(cloudAbilityData);
@@ -146,7 +146,7 @@ public class Animal : MonoBehaviour {
 	}
 	
 	#region коллайдеры
-	// Don't forget to call base class version method if this animal has collision checking abilities, so it can check child ability methods like "AbilityOnCollisionEnter"
+	// Don't forget to call base class version method if this animal has collision checking abilities, so it can check child ability methods like "AnimalOnCollisionEnter"
 	protected virtual void OnCollisionEnter(Collision col) {
 		for (int i = 0; i < collisionCheckers.Count; i++) {
 			if (collisionCheckers[i] != null) {

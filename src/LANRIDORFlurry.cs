@@ -16,11 +16,11 @@ public class LANRIDORFlurry : MonoBehaviour
 
     void Awake()
     {
-        IAnalytics Flurryk = Analytics.Flurry.Instance;
-        Flurryk.SetLogLevel(Analytics.LogLevel.All);
+        IAnalytics flurry = Analytics.Flurry.Instance;
+        flurry.SetLogLevel(Analytics.LogLevel.All);
         // The session starts before the prefix is computed, so it does not depend on the bundle
         // identifier's format.
-        Flurryk.StartSession(_iosFreeApiKey, _androidGooglePlayApiKey);
+        flurry.StartSession(_iosFreeApiKey, _androidGooglePlayApiKey);
         appname = Application.bundleIdentifier;
         string[] words = appname.Split('.');
         // Needs a bundle identifier with at least three dot-separated parts, or this throws;
@@ -40,8 +40,7 @@ public class LANRIDORFlurry : MonoBehaviour
                 _instance = FindObjectOfType<LANRIDORFlurry>();
                 if (_instance == null)
                 {
-                    GameObject GameBIAnalyticsGO = new GameObject("LANRIDORFlurry");
-                    _instance = GameBIAnalyticsGO.AddComponent<LANRIDORFlurry>();
+                    _instance = new GameObject("LANRIDORFlurry").AddComponent<LANRIDORFlurry>();
                 }
             }
             return _instance;

@@ -7,17 +7,17 @@ using UnityEngine;
 public class LocationElementController : MonoBehaviour
 {
     private Transform selfTransform;
-    private int num = 0;
+    private int childCount = 0;
 
     public List<Transform> childElements = new List<Transform>();
 
     private void Awake()
     {
         selfTransform = transform;
-        num = selfTransform.childCount;
-        if (num > 0)
+        childCount = selfTransform.childCount;
+        if (childCount > 0)
         {
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < childCount; i++)
             {
                 childElements.Add(selfTransform.GetChild(i));
             }
@@ -26,7 +26,7 @@ public class LocationElementController : MonoBehaviour
 
     private void OnEnable()
     {
-        if (num > 0)
+        if (childCount > 0)
         {
             // systemMemorySize is in megabytes. At 512 MB or less, children 0, 3, 6… are hidden.
             // Up to 2048 MB, children 0, 2, 4… are hidden.
@@ -37,7 +37,7 @@ public class LocationElementController : MonoBehaviour
 
             if (switchCount != 1)
             {
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < childCount; i++)
                 {
                     if (i % switchCount == 0)
                     {

@@ -44,8 +44,8 @@ public class PoisonAttackAbility : SuperAttackAbility
     /// </summary>
     private IEnumerator CheckAttack()
     {
-        int num = 0;
-        while (num < 5)
+        int ticks = 0;
+        while (ticks < 5)
         {
             yield return yi;
             foreach (Health health in enemyHealths)
@@ -55,7 +55,7 @@ public class PoisonAttackAbility : SuperAttackAbility
                     DamageEnemy(health);
                 }
             }
-            num++;
+            ticks++;
         }
         enemyHealths.Clear();
     }
