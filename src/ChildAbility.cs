@@ -132,7 +132,7 @@ public class ChildAbility : PassiveAbility
 		if (parent != null)
 		{
 			if (parent.childsTimerBar)
-			parent.childsTimerBar.fillAmount = 1 - (Time.time - childsBirthTime) / ((float)90f);
+			parent.childsTimerBar.fillAmount = 1 - (Time.time - childsBirthTime) / 90f;
 
 
 			if (childsBirthTime + 90 < Time.time)

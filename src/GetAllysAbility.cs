@@ -78,7 +78,7 @@ public class GetAllysAbility : ActiveAbility
         // bound to it.
         for (int i = 0; i < alliesCount; i++)
         {
-            GameObject go = Instantiate(GamePrefabs.Instance.allys.RandomItem(), animal.transform.position.RandomizeXZ(2), animal.transform.rotation) as GameObject;
+            GameObject go = Instantiate(GamePrefabs.Instance.allys.RandomItem(), animal.transform.position.RandomizeXZ(2), animal.transform.rotation);
             Animal anim = go.GetComponent<Animal>();
             AllyAbility ally = anim.GetAbility<AllyAbility>();
             ally.ForceStart();

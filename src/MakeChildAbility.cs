@@ -268,8 +268,7 @@ public class MakeChildAbility : ActiveAbility
 	/// </summary>
 	public void AddGrownChild(ChildAbility grownChild)
 	{
-		int savedGrownChildsCount = 0;
-		savedGrownChildsCount = PlayerPrefs.GetInt("grownChildsCount");
+		int savedGrownChildsCount = PlayerPrefs.GetInt("grownChildsCount");
 		
 		GrownChild newGrownChild = new GrownChild(grownChild, grownChild.animal.transform.position);
 		
@@ -293,11 +292,6 @@ public class MakeChildAbility : ActiveAbility
 	/// </summary>
 	public void RemoveGrownChild(ChildAbility grownChild)
 	{
-		int savedGrownChildsCount = 0;
-		savedGrownChildsCount = PlayerPrefs.GetInt("grownChildsCount");
-		
-		GrownChild newGrownChild = new GrownChild(grownChild, grownChild.animal.transform.position);
-
 		for (int i = 0; i < grownChilds.Count; i++)
 		{
 			if (grownChilds[i].child == grownChild)
@@ -323,8 +317,7 @@ public class MakeChildAbility : ActiveAbility
 	ChildAbility MakeChild(AllyAbility female)
 	{
 		GameObject childBot = Instantiate(GamePrefabs.Instance.childBot,
-			animal.transform.position + Vector3.up * .1f, Quaternion.identity)
-			as GameObject;
+			animal.transform.position + Vector3.up * .1f, Quaternion.identity);
 		Animal childAnimal = childBot.GetComponent<Animal>();
 		ChildAbility childAbility = childAnimal.GetAbility<ChildAbility>();
 		if (childAbility != null)

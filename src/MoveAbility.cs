@@ -190,9 +190,8 @@ public class MoveAbility : PassiveAbility
 	protected virtual void Move()
 	{
 		float coefficient = 1f;
-		Vector3 animTransf = animal.transform.forward;
 		// Uphill speed scales by 1 - tilt/90, so a 30° tilt gives about 0.67.
-		if (animTransf.y > 0f)
+		if (animal.transform.forward.y > 0f)
 		{
 			coefficient = 1f - Vector3.Angle(Vector3.up, animal.transform.up) / 90f;
 

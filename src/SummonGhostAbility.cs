@@ -51,7 +51,7 @@ public class SummonGhostAbility : Ability
 		if(ghostPrefab != null)
 		{
 			// Spawned next to the player and bound to this animal as its ally.
-			Bot ghostBot = (Instantiate(ghostPrefab, animal.transform.position.RandomizeXZ(2), Quaternion.identity) as GameObject).GetComponent<Bot>();
+			Bot ghostBot = Instantiate(ghostPrefab, animal.transform.position.RandomizeXZ(2), Quaternion.identity).GetComponent<Bot>();
 			ghost = ghostBot.GetAbility<AllyAbility>();
 			ghost.SetAlly(animal);
 		}
