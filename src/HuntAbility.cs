@@ -197,8 +197,8 @@ public class HuntAbility : ActiveAbility
             endurance.Value -= enduranceCost * dt;
             flyToTargetTime += dt;
 
-            // Gives up after one second of flight or when endurance runs out.
-            if (flyToTargetTime >= 1 || endurance.Value <= 0)
+            // Gives up after maxJumpTime of flight or when endurance runs out.
+            if (flyToTargetTime >= maxJumpTime || endurance.Value <= 0)
             {
                 AddDeactivator(this);
                 StartChecking();

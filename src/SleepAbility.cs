@@ -83,7 +83,7 @@ public class SleepAbility : ActiveAbility
 		yield return new WaitForSeconds(1.5f);
 
 		Time.timeScale = 0f;
-		UIController.Instance.ShowProgressBar(sleepSprite, 0f, 1f, 5f, true);
+		UIController.Instance.ShowProgressBar(sleepSprite, 0f, 1f, sleepTime, true);
 		float startTime = Time.realtimeSinceStartup;
 		while (startTime + 6f > Time.realtimeSinceStartup) yield return 0;
 		Time.timeScale = 1f;
